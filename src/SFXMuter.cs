@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the AudioSource on this object muted while sound effects are muted.
+/// </summary>
+public class SFXMuter : MonoBehaviour
+{
+    void Update()
+    {
+        AudioSource source = GetComponent<AudioSource>();
+        if (source != null)
+        {
+            source.mute = GameMaster.Instance.pr_sfxMuted;
+        }
+    }
+}
