@@ -20,6 +20,7 @@ static class World
     {
         Host.Clear();
         PlayerPrefs.DeleteAll();
+        PlayerPrefsX.Init(true);
         PlayerPrefsX.SetUserID(string.Empty);
         UICamera.selectedObject = null;
         Screen.lockCursor = false;
