@@ -20,7 +20,6 @@ public class AchievementTests
             };
             manager.m_AchievementRenderer = m_renderers;
             World.Add<ScoreFlash>("ScoreFlash");
-            World.ScoreHandler(World.FreePort());
             inventory = World.Add<vp_IconSimpleInventory>("Player");
         });
         GameMaster.Instance.pr_gameMode = GameMaster.GameMode.Story;

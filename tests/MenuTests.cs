@@ -29,14 +29,15 @@ public class MenuTests
         AudioSource music = null, effect = null;
         ButtonMusicHandler musicButton = null;
         ButtonSoundHandler soundButton = null;
-        World.Reset("Level00", () =>
+        System.Action menu = () =>
         {
             musicButton = Button<ButtonMusicHandler>("MusicButton", "");
             soundButton = Button<ButtonSoundHandler>("SoundButton", "");
             music = World.Add<AudioSource>("Music");
             music.gameObject.AddComponent<MusicMuter>();
             effect = World.Add<AudioSource>("Explosion");
-        });
+        };
+        World.Reset("Level00", menu);
         GameMaster gm = GameMaster.Instance;
         World.Frames(1);
         UILabel musicLabel = musicButton.GetComponentInChildren<UILabel>();
@@ -55,6 +56,7 @@ public class MenuTests
 
         // A restart reads the settings back.
         Host.Clear();
+        Host.AddLevel("Level00", menu);
         Application.LoadLevel("Level00");
         World.Frames(1);
         Assert.Equal("MUSIC OFF", musicButton.GetComponentInChildren<UILabel>().text);

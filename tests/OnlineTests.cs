@@ -71,8 +71,7 @@ public class OnlineTests : IDisposable
         World.Reset("Level00", () =>
         {
             World.Achievements();
-            World.ScoreHandler(m_port);
-        });
+        }, m_port);
     }
 
     /// <summary>
@@ -180,8 +179,7 @@ public class OnlineTests : IDisposable
         World.Reset("Level01", () =>
         {
             World.Achievements();
-            World.ScoreHandler(m_port);
-        });
+        }, m_port);
         GameMaster gm = GameMaster.Instance;
         HighScoreHandler handler = HighScoreHandler.Instance;
         SI_SteamManager.Instance.m_validSteamConnection = false;

@@ -9,7 +9,6 @@ public class ProgressTests
         World.Reset("Level00", () =>
         {
             World.Achievements();
-            World.ScoreHandler(World.FreePort());
         });
         GameMaster gm = GameMaster.Instance;
 

@@ -57,7 +57,6 @@ public class UiHelperTests
         World.Reset("Level00", () =>
         {
             World.Achievements();
-            World.ScoreHandler(World.FreePort());
         });
         vp_FPInput input = World.Add<vp_FPInput>("Player");
 

@@ -15,8 +15,12 @@ using Xunit;
 /// </summary>
 static class World
 {
-    /// <summary>Empties the scene and the saved prefs, then loads an empty level of that name.</summary>
-    public static void Reset(string level = "Level00", Action build = null)
+    /// <summary>
+    /// Empties the scene and the saved prefs (a new save), then loads the level as built: the menu,
+    /// Level00, is always level 0. Every scene has a HighScoreHandler pointed at this machine, by
+    /// default at a port where nothing listens.
+    /// </summary>
+    public static void Reset(string level = "Level00", Action build = null, int port = 0)
     {
         Host.Clear();
         PlayerPrefs.DeleteAll();
@@ -24,7 +28,12 @@ static class World
         PlayerPrefsX.SetUserID(string.Empty);
         UICamera.selectedObject = null;
         Screen.lockCursor = false;
-        Host.AddLevel(level, build ?? (() => { }));
+        Host.AddLevel("Level00", () => { });
+        Host.AddLevel(level, () =>
+        {
+            ScoreHandler(port == 0 ? FreePort() : port);
+            if (build != null) build();
+        });
         Application.LoadLevel(level);
     }
 
@@ -56,7 +65,7 @@ static class World
     }
 
     /// <summary>The scene's HighScoreHandler, its URL fields pointed at a score server on this machine.</summary>
-    public static HighScoreHandler ScoreHandler(int port)
+    private static HighScoreHandler ScoreHandler(int port)
     {
         HighScoreHandler handler = Add<HighScoreHandler>("HighScoreHandler");
         string root = "http://127.0.0.1:" + port + "/vwars/";

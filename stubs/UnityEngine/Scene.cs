@@ -311,9 +311,11 @@ namespace UnityEngine
         /// <summary>The texts the last OnGUI drew.</summary>
         public static IList<string> guiDrawn { get { return GUI.s_drawn; } }
 
-        /// <summary>Destroys every object, kept ones too, and forgets coroutines, invokes, input and the level.</summary>
+        /// <summary>Destroys every object, kept ones too, and forgets the levels, coroutines, invokes and input.</summary>
         public static void Clear()
         {
+            s_levels.Clear();
+            s_builders.Clear();
             foreach (GameObject go in Scene.s_objects.Where(g => g.transform.parent == null).ToArray()) Scene.DestroyObject(go);
             Scene.s_coroutines.Clear();
             Scene.s_invokes.Clear();
