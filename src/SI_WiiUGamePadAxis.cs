@@ -96,7 +96,7 @@ public class SI_WiiUGamePadAxis : SI_ModifiableAxis
         foreach (int i in System.Enum.GetValues(typeof(wgp_axis)))
         {
             wgp_axis axis = (wgp_axis)i;
-            m_initialValue[i] = getDirectValue(axis);
+            m_initialValue[i & 0xF] = getDirectValue(axis);
         }
     }
 
