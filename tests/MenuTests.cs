@@ -55,9 +55,7 @@ public class MenuTests
         Assert.DoesNotContain("boom", World.Log(() => effect.PlayOneShot(new AudioClip { name = "boom" })));
 
         // A restart reads the settings back.
-        Host.Clear();
-        Host.AddLevel("Level00", menu);
-        Application.LoadLevel("Level00");
+        World.Reset("Level00", menu, newSave: false);
         World.Frames(1);
         Assert.Equal("MUSIC OFF", musicButton.GetComponentInChildren<UILabel>().text);
         Click(musicButton);

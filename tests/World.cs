@@ -16,14 +16,14 @@ using Xunit;
 static class World
 {
     /// <summary>
-    /// Empties the scene and the saved prefs (a new save), then loads the level as built: the menu,
-    /// Level00, is always level 0. Every scene has a HighScoreHandler pointed at this machine, by
-    /// default at a port where nothing listens.
+    /// Empties the scene and, unless the save is kept as on a restart, the saved prefs; then loads
+    /// the level as built: the menu, Level00, is always level 0. Every scene has a HighScoreHandler
+    /// pointed at this machine, by default at a port where nothing listens.
     /// </summary>
-    public static void Reset(string level = "Level00", Action build = null, int port = 0)
+    public static void Reset(string level = "Level00", Action build = null, int port = 0, bool newSave = true)
     {
         Host.Clear();
-        PlayerPrefs.DeleteAll();
+        if (newSave) PlayerPrefs.DeleteAll();
         PlayerPrefsX.Init(true);
         PlayerPrefsX.SetUserID(string.Empty);
         UICamera.selectedObject = null;

@@ -192,13 +192,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random s_random = new System.Random();
-
-        /// <summary>Setting the seed makes the sequence repeat.</summary>
-        public static int seed
-        {
-            set { s_random = new System.Random(value); }
-        }
+        private static readonly System.Random s_random = new System.Random();
 
         public static float value { get { return (float)s_random.NextDouble(); } }
 
