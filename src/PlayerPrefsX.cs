@@ -25,8 +25,8 @@ public static class PlayerPrefsX
     }
 
     /// <summary>
-    /// Loads the save id, making and storing a new one when there is none or when reload is set and
-    /// the prefs were emptied.
+    /// Loads the save id from the prefs (again when reload is set, so emptied prefs get a new id),
+    /// making and storing a new one when there is none.
     /// </summary>
     public static void Init(bool reload)
     {
