@@ -61,13 +61,21 @@ public class IconTypewriterEffect : MonoBehaviour
 
 			mNextChar = Time.realtimeSinceStartup + delay;
 			// Skips colour tags so they appear whole. A "[" not followed by "-" skips 8
-			// characters, as in "[FF0000]", and "[-]" skips 3.
+			// characters, as in "[FF0000]", and "[-]" skips 3. Tags at the very first character
+			// are skipped too, together with the character after them.
+			bool first = mOffset == 1 && mText.StartsWith("[");
+			if (first) mOffset = 0;
 			while (mOffset < mText.Length && mText.Substring(mOffset, 1) == "[")
 			{
 				if (mOffset < mText.Length - 1 && mText.Substring(mOffset, 2) != "[-"){
 					mOffset += 8;
 				} else {
 					mOffset += 3;
+				}
+				if (first && (mOffset >= mText.Length || mText[mOffset] != '['))
+				{
+					first = false;
+					mOffset++;
 				}
 			}
 			if (audio != null && m_ttySFX != null) {

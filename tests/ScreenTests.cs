@@ -55,11 +55,12 @@ public class ScreenTests
                 if (typed.Count == 0 || typed[typed.Count - 1] != breakdown.text) typed.Add(breakdown.text);
             }
             Assert.True(typed.Count > full.Length / 2);
+            Assert.Equal(full.Substring(0, full.IndexOf(']') + 2), typed[0]);
             foreach (string text in typed)
             {
                 Assert.StartsWith(text, full);
                 int tag = text.LastIndexOf('[');
-                Assert.True(tag <= 0 || text.IndexOf(']', tag) > 0, text);
+                Assert.True(tag < 0 || text.IndexOf(']', tag) > 0, text);
             }
             UnityEngine.Object.Destroy(screen.gameObject);
         }
