@@ -41,9 +41,12 @@ public static class Program
         return Make(name, null, false).AddComponent<IconTransitionHandler>().GetComponent<EMTransition>();
     }
 
-    private static IconSwitchMenu Switch(string name, GameObject from, GameObject to, string text)
+    /// <summary>A panel switch button; a mode set on it stands before the switch, as in the menu scene, so the mode is set before the next panel shows.</summary>
+    private static IconSwitchMenu Switch(string name, GameObject from, GameObject to, string text, bool? leagueMode = null)
     {
-        IconSwitchMenu button = Add<IconSwitchMenu>(name, from);
+        GameObject go = Make(name, from);
+        if (leagueMode.HasValue) go.AddComponent<UI_MenuModeSet>().m_menuLeagueTable = leagueMode.Value;
+        IconSwitchMenu button = go.AddComponent<IconSwitchMenu>();
         button.currentPanelObject = from;
         button.nextPanelObject = to;
         button.m_selectSound = new AudioClip { name = "select" };
@@ -97,8 +100,8 @@ public static class Program
 
         // Main menu: play, league tables, achievements, sound, reset, the player and the story messages.
         Label("PlayerName", main).gameObject.AddComponent<NGUIInput>();
-        Switch("Play_1", main, levels, "PLAY").gameObject.AddComponent<UI_MenuModeSet>();
-        Switch("Leagues_2", main, levels, "LEAGUE TABLES").gameObject.AddComponent<UI_MenuModeSet>().m_menuLeagueTable = true;
+        Switch("Play_1", main, levels, "PLAY", false);
+        Switch("Leagues_2", main, levels, "LEAGUE TABLES", true);
         Switch("Achievements_3", main, achievements, "ACHIEVEMENTS");
         Label("MusicLabel", Add<ButtonMusicHandler>("MusicButton", main).gameObject);
         Label("SoundLabel", Add<ButtonSoundHandler>("SoundButton", main).gameObject);
@@ -118,7 +121,7 @@ public static class Program
         // Level select: one button a level; in league mode it opens the league table.
         UI_LeagueTableSwitcher level1 = Add<UI_LeagueTableSwitcher>("Level01", levels);
         level1.gameObject.AddComponent<UIButton>();
-        Label("Label", level1.gameObject, "Iduzelum Valley");
+        Label("Label", level1.gameObject, "LEVEL 1");
         level1.m_currentPanelObject = levels;
         level1.m_leagueTablePanelObject = league;
         ExitMenu exit = level1.gameObject.AddComponent<ExitMenu>();
