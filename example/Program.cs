@@ -54,7 +54,7 @@ public static class Program
         return button;
     }
 
-    /// <summary>What every scene holds: the score handler, the achievement manager with its pop-ups, ScoreFlash, a camera.</summary>
+    /// <summary>What every scene holds: the score handler, the achievement manager with its pop-ups, ScoreFlash, a camera with the AudioSource UI sounds play through.</summary>
     private static void Common()
     {
         HighScoreHandler handler = Add<HighScoreHandler>("HighScoreHandler");
@@ -71,7 +71,7 @@ public static class Program
             Add<SI_AchievementsCustomRenderer>("Popup2", manager.gameObject)
         };
         Add<ScoreFlash>("ScoreFlash");
-        Add<Camera>("Camera");
+        Add<Camera>("Camera").gameObject.AddComponent<AudioSource>();
     }
 
     private static void BuildMenu()
@@ -179,7 +179,7 @@ public static class Program
         Add<PowerCubePickup>("Cube1");
         Add<PowerCubePickup>("Cube2");
         Make("Enemy").tag = "Enemy";
-        Add<OnLevelStart>("LevelStart").m_levelStartSound = new AudioClip { name = "level start" };
+        Add<AudioSource>("LevelStart").gameObject.AddComponent<OnLevelStart>().m_levelStartSound = new AudioClip { name = "level start" };
 
         GameObject pauseMenu = Make("PauseMenu", null, false);
         Label("PauseLabel", pauseMenu, "PAUSED");

@@ -1,10 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the AudioSource on this object muted while sound effects are muted.
+/// Keeps the AudioSource on this object muted while sound effects are muted, from the moment it is enabled.
 /// </summary>
 public class SFXMuter : MonoBehaviour
 {
+    void OnEnable()
+    {
+        Update();
+    }
+
     void Update()
     {
         AudioSource source = GetComponent<AudioSource>();

@@ -36,10 +36,11 @@ public class MenuTests
             music = World.Add<AudioSource>("Music");
             music.gameObject.AddComponent<MusicMuter>();
             effect = World.Add<AudioSource>("Explosion");
+            World.Add<AudioSource>("LevelStart").gameObject.AddComponent<OnLevelStart>().m_levelStartSound = new AudioClip { name = "start" };
         };
         World.Reset("Level00", menu);
         GameMaster gm = GameMaster.Instance;
-        World.Frames(1);
+        Assert.Contains("[sound] start", World.Log(() => World.Frames(1)));
         UILabel musicLabel = musicButton.GetComponentInChildren<UILabel>();
         Assert.Equal("MUSIC ON", musicLabel.text);
         Assert.NotNull(effect.GetComponent<SFXMuter>());
@@ -54,9 +55,11 @@ public class MenuTests
         Assert.True(effect.mute);
         Assert.DoesNotContain("boom", World.Log(() => effect.PlayOneShot(new AudioClip { name = "boom" })));
 
-        // A restart reads the settings back.
+        // A restart reads the settings back, and the muters hold from the load: the level-start
+        // sound in the first frame's Start is not heard.
         World.Reset("Level00", menu, newSave: false);
-        World.Frames(1);
+        Assert.True(music.mute);
+        Assert.DoesNotContain("start", World.Log(() => World.Frames(1)));
         Assert.Equal("MUSIC OFF", musicButton.GetComponentInChildren<UILabel>().text);
         Click(musicButton);
         World.Frames(1);
