@@ -32,9 +32,9 @@ public class FishMovements : MonoBehaviour {
 	void OnCollisionEnter(Collision collision){
 		Debug.Log("Collision");
 		foreach (ContactPoint contact in collision.contacts) {
-			// The new target is maxDist along the contact normal, measured from the world origin.
+			// The new target is maxDist along the contact normal, measured from the start.
 			// When there are several contacts, the last one sets it.
-			rndShift = maxDist*contact.normal;
+			rndShift = startingPoint + maxDist*contact.normal;
 			rndShift.y = startingPoint.y;
 		}
 	}

@@ -482,7 +482,13 @@ public class GameMaster : MonoSingleton<GameMaster>
             int total = 0;
             foreach (GameModeData gameMode in m_gameModeData.Values)
             {
-                total += gameMode.pr_roboDudesSaved;
+                for (int a = 0; a < gameMode.GetNumberOfLevels(); a++)
+                {
+                    if (gameMode.IsLevelUnlocked(a))
+                    {
+                        total++;
+                    }
+                }
             }
             return total;
         }
@@ -520,7 +526,7 @@ public class GameMaster : MonoSingleton<GameMaster>
         set
         {
             // Keeps the highest count; lower values are ignored.
-            if (value > m_maxCollectedWeapons)
+            if (value > pr_maxCollectedWeapons)
             {
                 m_maxCollectedWeapons = value;
                 PlayerPrefsX.SetInt("MaxCollectedWeapons", m_maxCollectedWeapons);

@@ -438,7 +438,7 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
     {
         Debug.Log(" send score " + currentStatus);
 
-        while (currentStatus != Status.Ready)
+        while (currentStatus != Status.Ready && currentStatus != Status.ReadyConnectionError)
         {
             yield return null;
         }
@@ -503,7 +503,7 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
         string retValue = string.Empty;
         Debug.Log(" get player info " + currentStatus);
 
-        while (currentStatus != Status.Ready)
+        while (currentStatus != Status.Ready && currentStatus != Status.ReadyConnectionError)
         {
             yield return null;
         }
@@ -549,6 +549,7 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
                 {
                     Debug.Log("valid");
                     retValue = rs.text;
+                    m_currentResult = Result.Success;
                 }
                 else
                 {
@@ -577,7 +578,7 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
     {
         Debug.Log(" get hscore " + currentStatus);
 
-        while (currentStatus != Status.Ready)
+        while (currentStatus != Status.Ready && currentStatus != Status.ReadyConnectionError)
         {
             yield return null;
         }
@@ -599,6 +600,10 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
         {
             Debug.Log("get level hsscores failed: " + rs.error);
             m_currentResult = Result.Error;
+        }
+        else
+        {
+            m_currentResult = Result.Success;
         }
 
 
@@ -640,7 +645,7 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
         int playerNo = 110;
         while (playerNo<1000)
         {
-            while (currentStatus != Status.Ready)
+            while (currentStatus != Status.Ready && currentStatus != Status.ReadyConnectionError)
             {
                 yield return null;
             }
@@ -651,7 +656,7 @@ public class HighScoreHandler : MonoSingleton<HighScoreHandler>
             {
                 for (int levelNo = 0; levelNo < 4; levelNo++)
                 {
-                    while (currentStatus != Status.Ready)
+                    while (currentStatus != Status.Ready && currentStatus != Status.ReadyConnectionError)
                     {
                         yield return null;
                     }

@@ -16,7 +16,9 @@ public class NGUIMessages : MonoBehaviour {
    }
 
    	IEnumerator TimedMessages() {
-		// Cycles through m_messages forever, waiting waitTime seconds before each one.
+		// Cycles through m_messages forever, waiting waitTime seconds before each one. With no
+		// messages the welcome line stays.
+		if(m_messages.Length == 0) yield break;
 		while(true) {
 			foreach(string message in m_messages) {
 				yield return new WaitForSeconds(waitTime);

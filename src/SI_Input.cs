@@ -60,11 +60,15 @@ public class SI_Input : MonoBehaviour
     }
 
     /// <summary>
-    /// With no instance, every static query below returns 0 or false.
+    /// Only the current instance clears it. With no instance, every static query below returns 0
+    /// or false.
     /// </summary>
     void OnDestroy()
     {
-        m_instance = null;
+        if (m_instance == this)
+        {
+            m_instance = null;
+        }
     }
 
     public static float GetAxisRaw(string axis)

@@ -145,7 +145,7 @@ public class SciFiCityDemoController : MonoBehaviour {
 		if(ShowGUI){
 			GUI.Label (new Rect (10, 10, 250, 50), packageNameLabel + versionLabel + "\n" + packageCreatorLabel, demoGUIStyle);
 			
-			if(ShowCityLayoutString){
+			if(ShowCityLayoutString && MainCityGenerator != null){
 				GUI.Label (new Rect (10, 10, 400, 400), MainCityGenerator.CityLayoutString);
 			}
 			

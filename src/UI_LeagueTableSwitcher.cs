@@ -18,6 +18,7 @@ public class UI_LeagueTableSwitcher : MonoBehaviour {
 
     void OnEnable()
     {
+        m_uiButtons = this.gameObject.GetComponents<UIButton>();
         // A non-negative override wins. Otherwise the last two name characters give a one-based
         // level, e.g. "Level07" gives 6. Non-digits make int.Parse throw.
         if (m_levelNumberOverride >= 0)
@@ -27,9 +28,6 @@ public class UI_LeagueTableSwitcher : MonoBehaviour {
         else
         {
             string name = this.transform.name;
-            // Buttons are only gathered here, so with an override setupDisabled leaves them
-            // untouched.
-            m_uiButtons = this.gameObject.GetComponents<UIButton>();
             m_levelNumber=int.Parse(name.Right(2)) - 1;
 
         }

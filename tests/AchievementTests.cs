@@ -65,6 +65,13 @@ public class AchievementTests
         Assert.True(gm.GetAchievementAwarded("PlayAllGameModes"));
         Assert.False(gm.GetAchievementAwarded("RescueRoboDudes"));
         Assert.False(gm.GetAchievementAwarded("SnipeEnemies"));
+
+        // After a restart, fewer weapons leave the stored best as it is.
+        World.Reset("Level01", () => World.Add<vp_IconSimpleInventory>("Player"), 0, false);
+        gm = GameMaster.Instance;
+        World.Frames(1);
+        gm.UpdateCollectedWeapons();
+        Assert.Equal(5, PlayerPrefsX.GetInt("MaxCollectedWeapons", 0));
     }
 
     [Fact]

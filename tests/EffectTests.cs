@@ -89,13 +89,13 @@ public class EffectTests
         World.Reset("Level01");
         FishMovements fish = World.Make("Fish").AddComponent<FishMovements>();
         fish.maxDist = 5f;
-        fish.transform.position = new Vector3(0, 2, 0);
+        fish.transform.position = new Vector3(10, 2, 0);
         World.Frames(300, 0.05f);
-        Assert.NotEqual(new Vector3(0, 2, 0), fish.transform.position);
-        Assert.True(Vector3.Distance(new Vector3(0, 2, 0), fish.transform.position) <= 5.01f);
+        Assert.NotEqual(new Vector3(10, 2, 0), fish.transform.position);
+        Assert.True(Vector3.Distance(new Vector3(10, 2, 0), fish.transform.position) <= 5.01f);
         Assert.Equal(2f, fish.transform.position.y, 3);
         fish.SendMessage("OnCollisionEnter", new Collision { contacts = new[] { new ContactPoint { normal = new Vector3(1, 0, 0) } } });
-        Assert.Equal(new Vector3(5, 2, 0), fish.rndShift);
+        Assert.Equal(new Vector3(15, 2, 0), fish.rndShift);
 
         Renderer water = World.Add<Renderer>("Water");
         SI_TextureScroller scroller = water.gameObject.AddComponent<SI_TextureScroller>();

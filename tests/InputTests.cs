@@ -101,6 +101,12 @@ public class InputTests
         Assert.Equal("Pos JoyStick Axis y", m_stick.getAxisName());
         Assert.Equal(0f, SI_Input.GetAxis("Missing"));
         Assert.False(SI_Input.IsAxisAvailable("Missing"));
+
+        // A second manager takes over; destroying the first leaves it in charge.
+        Inputs(false);
+        Object.Destroy(input.gameObject);
+        Frame(KeyCode.Space);
+        Assert.True(SI_Input.GetButton("Fire"));
     }
 
     [Fact]

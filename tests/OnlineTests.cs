@@ -93,10 +93,12 @@ public class OnlineTests : IDisposable
         Assert.True(World.Until(() => HighScoreHandler.Instance.playerConnected));
     }
 
+    private static HighScoreHandler.Result s_result;
+
     private static string Fetch(Action<HighScoreHandler.Callback> request)
     {
         string answer = null;
-        request((result, data) => answer = data);
+        request((result, data) => { s_result = result; answer = data; });
         Assert.True(World.Until(() => answer != null));
         return answer;
     }
@@ -275,6 +277,12 @@ public class OnlineTests : IDisposable
         string second = Column(table, "Name").Split('\n')[2];
         Assert.Matches(@"^\[[0-9A-F]{6}\]ABE\[-\]$", first);
         Assert.NotEqual(first, second);
+
+        // With the greeting unanswered, the table is still fetched.
+        Menu();
+        HighScoreHandler.Instance.m_helloURL = "http://127.0.0.1:" + World.FreePort() + "/vwars/hello4_.php?";
+        Assert.StartsWith("ZED:900", Fetch(cb => HighScoreHandler.Instance.GetLevelScores(GameMaster.GameMode.Story, 0, 10, cb)));
+        Assert.Equal(HighScoreHandler.Result.Success, s_result);
     }
 
     [Fact]
@@ -316,7 +324,12 @@ public class OnlineTests : IDisposable
         handler.SendBestScore(4200);
         Assert.StartsWith("FAY:4200:", Fetch(cb => handler.GetBestGameScore(10, cb)));
 
+        string url = handler.m_getPlayerInfo;
+        handler.m_getPlayerInfo = url.Replace("getPlayerStats", "missing");
+        Assert.Equal("Error", Fetch(handler.GetPlayerInfo));
+        handler.m_getPlayerInfo = url;
         string[] info = Fetch(handler.GetPlayerInfo).Split('\n');
+        Assert.Equal(HighScoreHandler.Result.Success, s_result);
         Assert.Equal("FAY", info[0]);
         Assert.Equal("1:1:4200", info[2]);
         Assert.Contains("100:1:4200", info);

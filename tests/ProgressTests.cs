@@ -44,6 +44,7 @@ public class ProgressTests
         Assert.True(gm.IsMessageUnlocked(GameMaster.GameMode.Story, 0));
         Assert.Equal(1, gm.pr_powerCubeMessageCount);
         Assert.Equal(1, gm.pr_gameModesPlayed);
+        Assert.Equal(6, gm.pr_levelsUnlocked);
 
         gm.globalSettings.m_unlockAllLevels = true;
         foreach (GameMaster.GameMode mode in System.Enum.GetValues(typeof(GameMaster.GameMode)))

@@ -165,6 +165,14 @@ public class ScreenTests
         Assert.Equal("two", label.text);
         World.Frames(50, 0.02f);
         Assert.Equal("one", label.text);
+        board.SetActive(false);
+        messages.m_messages = new string[0];
+        Assert.True(System.Threading.Tasks.Task.Run(() =>
+        {
+            board.SetActive(true);
+            World.Frames(55, 0.02f);
+        }).Wait(5000));
+        Assert.StartsWith("Welcome to", label.text);
 
         GUIText text = World.Add<GUIText>("Messages");
         MessageDisplayer displayer = text.gameObject.AddComponent<MessageDisplayer>();

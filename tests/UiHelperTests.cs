@@ -92,12 +92,20 @@ public class UiHelperTests
         Assert.False(online.activeSelf);
         Assert.True(offline.activeSelf);
 
-        World.Make("PauseScreen").AddComponent<MouseCursorOnOnEnable>();
+        GameObject pause = World.Make("PauseScreen");
+        pause.AddComponent<MouseCursorOnOnEnable>();
         Assert.False(Screen.lockCursor);
         Assert.True(input.ForceCursor);
-        World.Make("PlayScreen").AddComponent<MouseCursorOffOnEnable>();
+        GameObject play = World.Make("PlayScreen");
+        play.AddComponent<MouseCursorOffOnEnable>();
         Assert.True(Screen.lockCursor);
         Assert.False(input.ForceCursor);
+        pause.SetActive(false);
+        pause.SetActive(true);
+        Assert.False(Screen.lockCursor);
+        play.SetActive(false);
+        play.SetActive(true);
+        Assert.True(Screen.lockCursor);
 
         GameMaster gm = GameMaster.Instance;
         gm.pr_gameMode = GameMaster.GameMode.Story;

@@ -65,6 +65,8 @@ namespace UnityEngine
             else if (!live && mb.m_live)
             {
                 mb.m_live = false;
+                // Deactivating the object stops its coroutines at once.
+                if (!mb.gameObject.activeInHierarchy) s_coroutines.ForEach(co => co.m_done |= co.m_owner == mb);
                 Call(mb, "OnDisable");
             }
         }
