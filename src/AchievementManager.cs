@@ -22,10 +22,7 @@ public class AchievementManager : MonoBehaviour
                 {
 					// The first manager found in the scene is cached; this stays null while none
 					// exists.
-					m_instance = GameObject.FindObjectOfType<AchievementManager>() as AchievementManager;
-					if (m_instance != null)
-					{
-					}
+					m_instance = GameObject.FindObjectOfType<AchievementManager>();
 				}
     
     			return m_instance;
@@ -124,7 +121,7 @@ public class AchievementManager : MonoBehaviour
 					
 					m_AchievementRenderer[m_currentAchievementRenderer].gameObject.SetActive(true);
 
-					m_scoreFlashInstance.PushLocal((object)m_AchievementRenderer[m_currentAchievementRenderer]);
+					m_scoreFlashInstance.PushLocal(m_AchievementRenderer[m_currentAchievementRenderer]);
 
 					// Pop-ups cycle through the renderers, so with three the fourth award reuses
 					// the first; the array needs at least one element.
@@ -187,7 +184,7 @@ public class AchievementManager : MonoBehaviour
             {
                 get { return m_iValue; }
 
-                set { m_Type = vType.intvalue; m_iValue = value; m_fValue = (float)value; }
+                set { m_Type = vType.intvalue; m_iValue = value; m_fValue = value; }
             }
             vType m_Type;
 		}
