@@ -9,9 +9,9 @@ public class NGUIEndingBad : MonoBehaviour {
 	void OnEnable() {
 		m_playerName = PlayerPrefs.GetString("PLAYERNAME_KEY");
 			string message = "!!! BAD ENDING !!!\n\n\n\n> You didn't collect all the Powercubes...\n\n> Earth thinks you are dead! All rescue work has been suspended - you are on your own! Time to ask the Robodudes for a home.\n\nTry again for Good Ending?";
-		IconTypewriterEffect mInput = GetComponent<IconTypewriterEffect>();
-		if (mInput) {
-			mInput.text = message;
+		IconTypewriterEffect typewriter = GetComponent<IconTypewriterEffect>();
+		if (typewriter) {
+			typewriter.text = message;
 		}
 		else {
 			GetComponent<UILabel>().text = message;

@@ -11,9 +11,9 @@ public class NGUIMessage01 : MonoBehaviour
 	void OnEnable() {
 		m_playerName = PlayerPrefs.GetString("PLAYERNAME_KEY");
 		string message = "Hey " + m_playerName + " - how's things? We're worried about you - what has happened?\n\nCan you get a message to us?\n\nWeird readings here - something is going down but we're not sure what.\n\nAbe.\n\nJANUARY 20, 2024";
-		IconTypewriterEffect mInput = GetComponent<IconTypewriterEffect>();
-		if (mInput) {
-			mInput.text = message;
+		IconTypewriterEffect typewriter = GetComponent<IconTypewriterEffect>();
+		if (typewriter) {
+			typewriter.text = message;
 		}
 		else {
 			GetComponent<UILabel>().text = message;

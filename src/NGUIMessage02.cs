@@ -11,9 +11,9 @@ public class NGUIMessage02 : MonoBehaviour
 	void OnEnable() {
 		m_playerName = PlayerPrefs.GetString("PLAYERNAME_KEY");
 		string message = "Hi " + m_playerName + " - Still no word from you. I shall try and maintain my usual calm, but I'm getting concerned!\n\nWe heard more on those readings too. Something is showing on the deep space sensors, no idea what.\n\nAbe.\n\nJANUARY 22, 2024";
-		IconTypewriterEffect mInput = GetComponent<IconTypewriterEffect>();
-		if (mInput) {
-			mInput.text = message;
+		IconTypewriterEffect typewriter = GetComponent<IconTypewriterEffect>();
+		if (typewriter) {
+			typewriter.text = message;
 		}
 		else {
 			GetComponent<UILabel>().text = message;

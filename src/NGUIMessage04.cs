@@ -11,9 +11,9 @@ public class NGUIMessage04 : MonoBehaviour
 	void OnEnable() {
 		m_playerName = PlayerPrefs.GetString("PLAYERNAME_KEY");
 		string message = m_playerName + " - Good news and bad news...\n\nThe good news is they are launching a rescue – bad news is the cheap bastards are only sending an unmanned rescue probe! I gave them hell, but it was no use.\n\nStill – help, of a sort, is on the way, and they have your last known position to work from.\n\nKeep safe, Abe.\n\nFEBRUARY 2, 2024";
-		IconTypewriterEffect mInput = GetComponent<IconTypewriterEffect>();
-		if (mInput) {
-			mInput.text = message;
+		IconTypewriterEffect typewriter = GetComponent<IconTypewriterEffect>();
+		if (typewriter) {
+			typewriter.text = message;
 		}
 		else {
 			GetComponent<UILabel>().text = message;
