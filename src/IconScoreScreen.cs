@@ -31,9 +31,9 @@ public class IconScoreScreen : MonoBehaviour {
 		
 		// The remaining tagged objects plus the collected ones give the total, e.g. 3 saved with 2
 		// left shows "3 OF 5". Power cubes are counted the same way.
-		GameObject[] found = GameObject.FindGameObjectsWithTag("Dude");
+		GameObject[] dudesLeft = GameObject.FindGameObjectsWithTag("Dude");
 		
-		PowerCubePickup[] found2 = Object.FindObjectsOfType<PowerCubePickup>();
+		PowerCubePickup[] powerCubesLeft = Object.FindObjectsOfType<PowerCubePickup>();
 		
 		IconTypewriterEffect effect = GetComponent<IconTypewriterEffect>();
 		UILabel lb = GetComponent<UILabel>();
@@ -50,8 +50,8 @@ public class IconScoreScreen : MonoBehaviour {
 				finalScore = curScore + rDudeBonus + pCubeBonus + (MonoSingleton<GameMaster>.Instance.multiplier * (pCubeBonus + rDudeBonus));
 				strScore = "[FF0000]AREA CLEARED OF ENEMY FORCES[-]\n\n\n" +
 							"[FFFFFF]CURRENT SCORE[-]\n[FF0000]" + MonoSingleton<GameMaster>.Instance.pScore + "\n\n[-]" +
-							"[FFFFFF]ROBODUDES SAVED[-]\n[FF0000]" + rDude + " OF " + (found.Length + MonoSingleton<GameMaster>.Instance.rDude) + "\n" + "BONUS: " + rDudeBonus + "\n\n[-]" +
-							"[FFFFFF]POWERCUBES COLLECTED[-]\n[FF0000]" + pCube + " OF " + (found2.Length + pCube) + "\n" + "BONUS: " + pCubeBonus + "[-]\n" +
+							"[FFFFFF]ROBODUDES SAVED[-]\n[FF0000]" + rDude + " OF " + (dudesLeft.Length + MonoSingleton<GameMaster>.Instance.rDude) + "\n" + "BONUS: " + rDudeBonus + "\n\n[-]" +
+							"[FFFFFF]POWERCUBES COLLECTED[-]\n[FF0000]" + pCube + " OF " + (powerCubesLeft.Length + pCube) + "\n" + "BONUS: " + pCubeBonus + "[-]\n" +
 							"\n[FFFFFF]MULTIPLIER SUPER-BONUS[-]\n[FF0000]" + (MonoSingleton<GameMaster>.Instance.multiplier * (pCubeBonus + rDudeBonus)) + "[-]";
 			}
 			break;
